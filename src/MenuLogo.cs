@@ -48,11 +48,11 @@ public class MenuLogo : MenuBase
       {
          string					path_storage    = Directory.GetParent(Application.dataPath).ToString();
 
-         if(Directory.Exists(path_storage + @"\Branding") == true)
+         if(Directory.Exists(path_storage + "/Branding") == true)
          {
-            if(File.Exists(path_storage + @"\Branding" + @"\Splash1.jpg") == true)
+            if(File.Exists(path_storage + "/Branding" + "/Splash1.jpg") == true)
             {
-               data							= File.ReadAllBytes(path_storage + @"\Branding" + @"\Splash1.jpg");
+               data							= File.ReadAllBytes(path_storage + "/Branding" + "/Splash1.jpg");
 
                if(data != null)
                {
@@ -71,9 +71,9 @@ public class MenuLogo : MenuBase
 
             while(data != null)
             {
-               if(File.Exists(path_storage + @"\Branding" + @"\Splash" + (i).ToString() + ".jpg") == true)
+               if(File.Exists(path_storage + "/Branding" + "/Splash" + (i).ToString() + ".jpg") == true)
                {
-                  data						= File.ReadAllBytes(path_storage + @"\Branding" + @"\Splash" + (i).ToString() + ".jpg");
+                  data						= File.ReadAllBytes(path_storage + "/Branding" + "/Splash" + (i).ToString() + ".jpg");
 
                   if(data != null)
                   {

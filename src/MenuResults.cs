@@ -70,12 +70,12 @@ public class MenuResults : MenuBase
 
         PlayerStat stat    = mGame.GetPlayerStat();
 
-        mTxtGoldTiles.text    = stat.GetReqGoldTiles().ToString();
+        mTxtGoldTiles.text    = stat.GetGoldTiles().ToString();
         mTxtLuckyClovers.text = stat.GetReqGoldSkulls().ToString();
         mTxtGoldCoins.text    = stat.GetGoldCoins().ToString();
         mTxtGoldBonus.text    = mGame.GetGoldBonus().ToString();
         // The total adds gold tiles, coins and bonus, but not the lucky clover count.
-        mTxtTotalGold.text    = (stat.GetReqGoldTiles() + stat.GetGoldCoins() + mGame.GetGoldBonus()).ToString();
+        mTxtTotalGold.text    = (stat.GetGoldTiles() + stat.GetGoldCoins() + mGame.GetGoldBonus()).ToString();
     }
 
     public override void Deactivate()

@@ -293,17 +293,17 @@ public class TileManager : MonoBehaviour
                             }
 
                             // Only true when no rule removed anything. Random.Range with int
-                            // bounds excludes the upper bound, so the last entry of either list is
-                            // never picked.
+                            // bounds excludes the upper bound, so the whole length is passed and
+                            // every entry of either list can be picked.
                             if (accepted)
                             {
-                                shapeid = usedsymbols[Random.Range(0,usedsymbols.Length - 1)];
+                                shapeid = usedsymbols[Random.Range(0,usedsymbols.Length)];
                             }
                             else
                             {
-                                // If every symbol was excluded this list is empty and Range(0, -1)
+                                // If every symbol was excluded this list is empty and Range(0, 0)
                                 // yields 0, which throws.
-                                shapeid = availableids[Random.Range(0, availableids.Count - 1)];
+                                shapeid = availableids[Random.Range(0, availableids.Count)];
                             }
                         }
 
