@@ -231,13 +231,13 @@ public class TileManager : MonoBehaviour
                                 // would make three in a row.
                                 if(j >= 2 && mTileGrid[j-2, i] != null && mTileGrid[j-1, i] != null && mTileGrid[j-2,i].MySymbol.mSymbolId == mTileGrid[j-1, i].MySymbol.mSymbolId)
                                 {
-                                    availableids.Remove(mTileGrid[j - 2, i].MySymbol.mSymbolId);
+                                    availableids.Remove((int)mTileGrid[j - 2, i].MySymbol.mSymbolId);
                                     accepted = false;
                                 }
 
                                 if(i >= 2 && mTileGrid[j, i-2] != null && mTileGrid[j, i-1] != null && mTileGrid[j, i-2].MySymbol.mSymbolId == mTileGrid[j,i-1].MySymbol.mSymbolId)
                                 {
-                                    availableids.Remove(mTileGrid[j, i - 2].MySymbol.mSymbolId);
+                                    availableids.Remove((int)mTileGrid[j, i - 2].MySymbol.mSymbolId);
                                     accepted = false;
                                 }
 
