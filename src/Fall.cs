@@ -34,24 +34,34 @@ public class Fall : MonoBehaviour
     }
 
     /// <summary>
-    /// One frame's step; it waits while another symbol is just under it.
+    /// One frame's step. It never moves into the symbol under it but stacks 66 above it, and it
+    /// rests on the next tile place it reaches when the tile below that one is missing or holds a
+    /// symbol, so it never snaps back up past a symbol spawned behind it.
     /// </summary>
     public void Move()
     {
         Vector3 pos = transform.localPosition;
-        if (SymbolManager.Instance.GetOverlapping(mSymbol) == null)
-            pos.y -= mSpeed * Time.deltaTime;
+        // The next tile place at or below it (rows are 66 apart, downwards).
+        int row = Mathf.CeilToInt(-pos.y / 66.0f - 0.01f);
 
-        // The tile whose place it has reached: FindTileByPos reads one row lower than the places
-        // CreateGrid gives, and nothing above row 0.
-        Tile tile = TileManager.Instance.FindTileByPos(pos + new Vector3(0.0f, 66.0f, 0.0f));
-        Tile below = TileManager.Instance.GetNeighborDn(tile);
-        if (tile != null && (below == null || below.MySymbol != null))
+        pos.y -= mSpeed * Time.deltaTime;
+        transform.localPosition = pos;
+        Symbol under = SymbolManager.Instance.GetOverlapping(mSymbol);
+        if (under != null)
+            pos.y = under.transform.localPosition.y + 66.0f;
+
+        // FindTileByPos reads one row lower than the places CreateGrid gives.
+        Tile tile = TileManager.Instance.FindTileByPos(new Vector3(pos.x, 66.0f - row * 66.0f, 0.0f));
+        if (tile != null && pos.y <= tile.transform.localPosition.y)
         {
-            pos = tile.transform.localPosition;
-            mIsFalling = false;
-            tile.MySymbol = mSymbol;
-            mSymbol.MyTile = tile;
+            Tile below = TileManager.Instance.GetNeighborDn(tile);
+            if (below == null || below.MySymbol != null)
+            {
+                pos = tile.transform.localPosition;
+                mIsFalling = false;
+                tile.MySymbol = mSymbol;
+                mSymbol.MyTile = tile;
+            }
         }
 
         transform.localPosition = pos;

@@ -512,10 +512,13 @@ public class MenuHud : MenuBase
 
    /// <summary>
    /// Only a confirmed quit logs the event, switches to menu music and fades to the main menu. A
-   /// cancel changes nothing here.
+   /// cancel gives input back, which OnExit turned off.
    /// </summary>
    public void OnOk(bool quit)
    {
+      if (quit == false)
+         Globals.AllowInput     = true;
+
       if (quit == true)
       {
          string							action = "Level Quit";

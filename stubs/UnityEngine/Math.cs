@@ -176,6 +176,7 @@ namespace UnityEngine
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp(float value, float min, float max) { return Math.Clamp(value, min, max); }
         public static int Clamp(int value, int min, int max) { return Math.Clamp(value, min, max); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 
         public static float Lerp(float a, float b, float t)
         {
