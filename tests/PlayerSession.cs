@@ -53,8 +53,17 @@ public sealed class PlayerSession : IDisposable
             lines.Add(line);
         mOutput.AddRange(lines);
         Assert.True(line == "end", "no show output after: " + string.Join(" | ", commands) + "\n" + string.Join("\n", lines));
-        Assert.DoesNotContain(lines, l => l.Contains("exception"));
+        Assert.DoesNotContain(lines, l => l.Contains("exception") || l.StartsWith("error:"));
         return lines;
+    }
+
+    /// <summary>Runs the commands and waits for the program to end.</summary>
+    public bool RunToExit(params string[] commands)
+    {
+        foreach (string command in commands)
+            mProcess.StandardInput.WriteLine(command);
+        mProcess.StandardInput.Flush();
+        return mProcess.WaitForExit(20000);
     }
 
     /// <summary>All lines printed so far.</summary>

@@ -49,6 +49,15 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> call in mCalls.ToArray())
                 call(arg0);
         }
+
+        // A control's value setter: a new value is kept and announced.
+        internal void Change(ref T0 field, T0 value)
+        {
+            if (EqualityComparer<T0>.Default.Equals(field, value))
+                return;
+            field = value;
+            Invoke(value);
+        }
     }
 
     public class UnityEvent<T0, T1> : UnityEventBase
@@ -87,13 +96,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return mIsOn; }
-            set
-            {
-                if (value == mIsOn)
-                    return;
-                mIsOn = value;
-                onValueChanged.Invoke(value);
-            }
+            set { onValueChanged.Change(ref mIsOn, value); }
         }
     }
 
@@ -105,13 +108,7 @@ namespace UnityEngine.UI
         public float value
         {
             get { return mValue; }
-            set
-            {
-                if (value == mValue)
-                    return;
-                mValue = value;
-                onValueChanged.Invoke(value);
-            }
+            set { onValueChanged.Change(ref mValue, value); }
         }
     }
 
@@ -134,13 +131,7 @@ namespace UnityEngine.UI
         public int value
         {
             get { return mValue; }
-            set
-            {
-                if (value == mValue)
-                    return;
-                mValue = value;
-                onValueChanged.Invoke(value);
-            }
+            set { onValueChanged.Change(ref mValue, value); }
         }
     }
 }
