@@ -8,19 +8,19 @@ using Xunit;
 
 /// <summary>
 /// Drives the start (Player) as a user does: commands piped to its standard input, in a fresh
-/// save folder.
+/// save folder (removed at the end).
 /// </summary>
 public sealed class PlayerSession : IDisposable
 {
-    readonly Process mProcess;
-    readonly BlockingCollection<string> mLines = new BlockingCollection<string>();
-    readonly List<string> mOutput = new List<string>();
+    Process mProcess;
+    BlockingCollection<string> mLines;
 
-    public string SaveFolder { get; }
+    public string SaveFolder { get; } = Directory.CreateTempSubdirectory("match3-").FullName;
 
-    public PlayerSession(string saveFolder = null)
+    public PlayerSession() { Start(); }
+
+    void Start()
     {
-        SaveFolder = saveFolder ?? Directory.CreateTempSubdirectory("match3-").FullName;
         ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
         {
             RedirectStandardInput = true,
@@ -30,46 +30,52 @@ public sealed class PlayerSession : IDisposable
         };
         info.Environment["UNITY_PERSISTENT_DATA_PATH"] = SaveFolder;
         info.Environment["UNITY_DATA_PATH"] = Path.Combine(SaveFolder, "Game_Data");
+        BlockingCollection<string> lines = mLines = new BlockingCollection<string>();
         mProcess = Process.Start(info);
-        mProcess.OutputDataReceived += (s, e) => { if (e.Data != null) mLines.Add(e.Data); };
-        mProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) mLines.Add("stderr: " + e.Data); };
+        mProcess.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
+        mProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lines.Add("stderr: " + e.Data); };
         mProcess.BeginOutputReadLine();
         mProcess.BeginErrorReadLine();
     }
 
     /// <summary>
     /// Runs the commands, then show; returns every line printed up to the end of the show. Fails
-    /// on any exception the game printed.
+    /// on any exception or error the program printed.
     /// </summary>
     public List<string> Run(params string[] commands)
     {
-        foreach (string command in commands.Append("show"))
-            mProcess.StandardInput.WriteLine(command);
-        mProcess.StandardInput.Flush();
-
+        Send(commands.Append("show"));
         List<string> lines = new List<string>();
         string line;
         while (mLines.TryTake(out line, TimeSpan.FromSeconds(120)) && line != "end")
             lines.Add(line);
-        mOutput.AddRange(lines);
         Assert.True(line == "end", "no show output after: " + string.Join(" | ", commands) + "\n" + string.Join("\n", lines));
         Assert.DoesNotContain(lines, l => l.Contains("exception") || l.StartsWith("error:"));
         return lines;
     }
 
-    /// <summary>Runs the commands and waits for the program to end.</summary>
-    public bool RunToExit(params string[] commands)
+    void Send(IEnumerable<string> commands)
     {
         foreach (string command in commands)
             mProcess.StandardInput.WriteLine(command);
         mProcess.StandardInput.Flush();
+    }
+
+    /// <summary>Runs the commands and tells whether the program ended.</summary>
+    public bool RunToExit(params string[] commands)
+    {
+        Send(commands);
         return mProcess.WaitForExit(20000);
     }
 
-    /// <summary>All lines printed so far.</summary>
-    public string Output { get { return string.Join("\n", mOutput); } }
+    /// <summary>Quits and starts again on the same save folder.</summary>
+    public void Restart()
+    {
+        Quit();
+        Start();
+    }
 
-    public void Dispose()
+    void Quit()
     {
         if (!mProcess.HasExited)
         {
@@ -78,5 +84,11 @@ public sealed class PlayerSession : IDisposable
             if (!mProcess.WaitForExit(10000))
                 mProcess.Kill();
         }
+    }
+
+    public void Dispose()
+    {
+        Quit();
+        Directory.Delete(SaveFolder, true);
     }
 }
