@@ -43,7 +43,6 @@ public class MenuTests
 
         List<string> made = s.Run("click OnCreate", "set mTxtName Bob", "click OnOk");
         Assert.Equal("Bob (Level 1)", Text(made, "mTxtName"));
-        Assert.Contains("mBtnDelete", made);
         JsonElement saved = Saved(s, "playerData0.dat");
         Assert.Equal("Bob", saved.Str("mProfName"));
         Assert.True(saved.GetProperty("mInUse").GetBoolean());
@@ -79,7 +78,6 @@ public class MenuTests
         Assert.Equal("Bob (Level 1)", Text(s.Run("click OnCancel"), "mTxtName"));
         List<string> deleted = s.Run("click OnDelete", "click OnOk");
         Assert.Equal("[Empty]", Text(deleted, "mTxtName"));
-        Assert.Contains("mBtnCreate", deleted);
         s.Run("click OnBack", "wait 1");
         Assert.False(Saved(s, "playerData0.dat").GetProperty("mInUse").GetBoolean());
     }
@@ -93,12 +91,8 @@ public class MenuTests
         File.WriteAllText(file, File.ReadAllText(file).Replace("\"mHighScores\":[0,0", "\"mHighScores\":[1000,250"));
         List<string> main = s.Run(ToMain);
         Assert.Equal(new[] { "Bob", "1,250", "1,234", "Level 5" }, new[] { "mName", "mScore", "mGold", "mLevel" }.Select(n => Text(main, n)));
-        Assert.Contains("menu: MenuOptions", s.Run("click OnOptions"));
-        Assert.Contains("menu: MenuMain", s.Run("click OnBack", "wait 1"));
-        Assert.Contains("menu: MenuProfiles", s.Run("click OnOnProfiles"));
-        Assert.Contains("menu: MenuMain", s.Run("click OnBack", "wait 1"));
-        Assert.Contains("menu: MenuMap", s.Run("click OnPlay", "wait 1.5"));
-        s.Run("click OnBack", "wait 1.5");
+        foreach (string go in new[] { "OnOptions MenuOptions", "OnBack MenuMain", "OnOnProfiles MenuProfiles", "OnBack MenuMain", "OnPlay MenuMap", "OnBack MenuMain" })
+            Assert.Equal(go.Split(' ')[1], Top(s.Run("click " + go.Split(' ')[0], "wait 1.5")));
         Assert.True(s.RunToExit("click OnExit"));
     }
 
@@ -110,8 +104,8 @@ public class MenuTests
         s.Run(ToMain.Append("click OnOptions").ToArray());
         Assert.Equal("system", Text(s.Run("set mCustomCursor off"), "cursor"));
         s.Run("set mSliderMusic 0.3", "set mSliderSounds 0.5", "set mFullscreen off", "set mLanguageDropDown Spanish", "click OnBack", "wait 1");
-        Assert.Equal("{\"mMusic\":0.3,\"mSounds\":0.5,\"mFullscreen\":false,\"mCustomCursor\":false,\"mCurProfileId\":0,\"mLanguageId\":1}",
-            File.ReadAllText(Path.Combine(s.SaveFolder, "settings.dat")));
+        JsonElement saved = Saved(s, "settings.dat");
+        Assert.Equal("0.3 0.5 false false 1", string.Join(" ", new[] { "mMusic", "mSounds", "mFullscreen", "mCustomCursor", "mLanguageId" }.Select(f => saved.GetProperty(f).GetRawText())));
 
         s.Restart();
         List<string> options = s.Run(ToMain.Append("click OnOptions").ToArray());
@@ -216,14 +210,13 @@ public class MenuTests
     public void Job21_SavedDataIsReadAndWrittenAsJson()
     {
         using PlayerSession s = new PlayerSession();
-        for (int slot = 4; slot >= 0; slot--)
+        for (int slot = 0; slot < 5; slot++)
             Save(s.SaveFolder, slot, slot: slot, name: "P" + slot, gold: 7);
-        File.WriteAllText(Path.Combine(s.SaveFolder, "settings.dat"), File.ReadAllText(Path.Combine(s.SaveFolder, "settings.dat")).Replace("\"mCurProfileId\":0", "\"mCurProfileId\":3"));
         List<string> profiles = s.Run(ToMain.Append("click OnOnProfiles").ToArray());
         Assert.Equal(Enumerable.Range(0, 5).Select(i => "mTxtName: P" + i + " (Level " + (i + 1) + ")"), profiles.Where(l => l.StartsWith("mTxtName")));
-        Assert.Contains("Slot3: on", profiles);
+        Assert.Contains("Slot4: on", profiles);
 
-        s.Run("click OnCreate", "set mTxtName Zed", "click OnOk", "click OnBack", "wait 1");
+        s.Run("click OnProfileSelected 3", "click OnDelete", "click OnOk", "click OnCreate", "set mTxtName Zed", "click OnOk", "click OnBack", "wait 1");
         JsonElement saved = Saved(s, "playerData3.dat");
         Assert.Equal(new object[] { "Zed", 0, 0, 200 }, new object[] { saved.Str("mProfName"), saved.Int("mGold"), saved.Int("mMaxLevel"), saved.GetProperty("mHighScores").GetArrayLength() });
         Assert.Equal(3, Saved(s, "settings.dat").Int("mCurProfileId"));

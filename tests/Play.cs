@@ -12,9 +12,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// What the tests read and do as a user would: the data beside the program, save files written
-/// before a start, the texts and board of a show, and a search for a swap that makes the lines
-/// wanted.
+/// What the tests read and do: the data beside the program, save files written before a start,
+/// the texts and board of a show, and a search for a swap that makes the lines wanted.
 /// </summary>
 public static class Play
 {
@@ -77,7 +76,7 @@ public static class Play
         return JsonDocument.Parse(File.ReadAllText(Path.Combine(s.SaveFolder, file))).RootElement;
     }
 
-    /// <summary>A session whose profile has level n open (the max level by default), playing it after Ready/Start.</summary>
+    /// <summary>A session playing level n (the profile's max level by default) after Ready/Start.</summary>
     public static PlayerSession Start(int n, out List<string> shown, bool timed = false, int[] owned = null, float[] pixie = null, int gold = 0, int maxLevel = -1)
     {
         PlayerSession s = new PlayerSession();
@@ -88,7 +87,7 @@ public static class Play
         return s;
     }
 
-    /// <summary>The value of the first "name: value" of the lines (a text comes before its place), or null.</summary>
+    /// <summary>The first "name: value" (a text comes before its place), or null.</summary>
     public static string Text(List<string> lines, string name)
     {
         return lines.FirstOrDefault(l => l.StartsWith(name + ": "))?.Substring(name.Length + 2);
@@ -104,7 +103,7 @@ public static class Play
     static readonly Regex mRow = new Regex(@"^( +(\d+|\.|-)(g|r1|r2|w|p)*)+$");
     static readonly Regex mCell = new Regex(@"(\d+|\.|-)(g|r1|r2|w|p)*");
 
-    /// <summary>The board of a show, [row][col]: each cell as shown, such as "3", "12gp", "4r2", "." or "-".</summary>
+    /// <summary>The board of a show, [row][col], each cell as shown: "3", "12gp", "4r2", "." or "-".</summary>
     public static string[][] Board(List<string> lines)
     {
         return lines.Where(l => mRow.IsMatch(l)).Select(l => mCell.Matches(l).Select(m => m.Value).ToArray()).ToArray();
@@ -133,11 +132,11 @@ public static class Play
     /// <summary>The cells of a column above a row.</summary>
     public static IEnumerable<Pos> Above(Pos p, int from = 0) { return Enumerable.Range(from, p.r).Select(r => (p.c, r)); }
 
-    /// <summary>The id that can make a line at this cell (a symbol below 19 on a tile without rock), or -1.</summary>
+    /// <summary>The id that can make a line here (below 19, no rock), or -1.</summary>
     static int MatchId(string[][] b, Pos p) { return Id(b, p) < 19 && !Cell(b, p).Contains('r') ? Id(b, p) : -1; }
 
     /// <summary>The runs of 3 or more through p.</summary>
-    static IEnumerable<Line> Lines(string[][] b, Pos p)
+    public static IEnumerable<Line> Lines(string[][] b, Pos p)
     {
         int id = MatchId(b, p);
         foreach ((int dc, int dr) in new[] { (1, 0), (0, 1) })
@@ -150,13 +149,22 @@ public static class Play
         }
     }
 
-    /// <summary>The board after swapping the symbols of two cells (c, r, c2, r2); gold and rocks stay with the tiles.</summary>
+    /// <summary>The board after the swap (c, r, c2, r2); gold stays with the tile.</summary>
     public static string[][] Swapped(string[][] b, int[] s)
     {
         string[][] t = b.Select(row => (string[])row.Clone()).ToArray();
         string a = b[s[1]][s[0]], z = b[s[3]][s[2]];
         t[s[1]][s[0]] = Id(z) + (a.Contains('g') ? "g" : "") + (z.Contains('p') ? "p" : "");
         t[s[3]][s[2]] = Id(a) + (z.Contains('g') ? "g" : "") + (a.Contains('p') ? "p" : "");
+        return t;
+    }
+
+    /// <summary>The board after p pops and the column above falls by one (its new top unknown).</summary>
+    public static string[][] Popped(string[][] b, Pos p)
+    {
+        string[][] t = b.Select(row => (string[])row.Clone()).ToArray();
+        for (int r = p.r; r >= 0; r--)
+            t[r][p.c] = r > 0 ? Id(b, (p.c, r - 1)) + "" : "-";
         return t;
     }
 
@@ -167,10 +175,10 @@ public static class Play
         return Lines(t, (s[0], s[1])).Concat(Lines(t, (s[2], s[3]))).ToList();
     }
 
-    /// <summary>The weight of a swap from the board after it and its lines; 0 rules it out.</summary>
+    /// <summary>A swap's weight from the board after it and its lines; 0 rules it out.</summary>
     public delegate int Weight(string[][] swapped, List<Line> lines);
 
-    /// <summary>The swap of two movable neighbours that weighs most (by default, that makes most lines), or null.</summary>
+    /// <summary>The swap of movable neighbours that weighs most (by default: most lines), or null.</summary>
     public static int[] FindSwap(string[][] b, Weight weight = null)
     {
         int[] best = null;
@@ -191,10 +199,7 @@ public static class Play
     /// <summary>The weight of the line cells that fit.</summary>
     public static Weight Counting(Func<string[][], Pos, bool> fits) { return (t, lines) => lines.Sum(l => l.Count(p => fits(t, p))); }
 
-    /// <summary>
-    /// Makes other swaps (whose lines weigh 0) until the board offers one that weighs; returns it,
-    /// with the last show in lines.
-    /// </summary>
+    /// <summary>Makes other swaps until the board offers one that weighs; lines keep the last show.</summary>
     public static int[] Seek(PlayerSession s, ref List<string> lines, Weight weight, int tries = 20)
     {
         for (int i = 0; i < tries; i++)
@@ -209,7 +214,7 @@ public static class Play
 
     public static string Aim(Pos p) { return "cell " + p.c + " " + p.r; }
 
-    /// <summary>The press on a cell and the drag onto the other, held for a while.</summary>
+    /// <summary>The press on a cell and the drag onto the other, held.</summary>
     public static string[] Drag(int[] s, string hold = "wait 0.2") { return new[] { Aim((s[0], s[1])), "press", Aim((s[2], s[3])), hold }; }
 
     /// <summary>The whole drag, until the board is at rest again.</summary>
@@ -218,8 +223,8 @@ public static class Play
     public static string[] DoubleClick(Pos p) { return new[] { Aim(p), "press", "release", "press", "release" }; }
 
     /// <summary>
-    /// Swaps that favour the level's objectives (specials double-clicked when no swap is left)
-    /// until the menu comes up; returns the lines of that last command.
+    /// Swaps for the level's objectives (or double-clicks a special) until the menu comes up;
+    /// returns the last command's lines.
     /// </summary>
     public static List<string> PlayUntil(PlayerSession s, int level, string menu, int tries = 150)
     {

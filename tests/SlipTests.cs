@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using Xunit;
 
 /// <summary>
@@ -12,11 +12,10 @@ public class SlipTests
     [Fact]
     public void TileManager_NewBoardUsesTheLastOfTheLevelsSymbols()
     {
-        int n = Play.FindLevel(l => Play.Count(l, "Symbols", "0") == Play.Layout(l, "Symbols").Sum(r => r.Length));
-        using PlayerSession s = Play.Start(n, out List<string> shown);
-        string[][] b = Play.Board(shown);
-        int[] used = Play.Level(n).GetProperty("SymbolsUsed").GetString().Split(',').Select(int.Parse).ToArray();
-        Assert.Equal(used.OrderBy(i => i), Play.Cells(b).Select(p => Play.Id(b, p.c, p.r)).Where(i => i >= 0).Distinct().OrderBy(i => i));
+        int n = FindLevel(l => Count(l, "Symbols", "0") == Layout(l, "Symbols").Sum(r => r.Length));
+        using PlayerSession s = Start(n, out List<string> shown);
+        string[][] b = Board(shown);
+        Assert.Equal(Numbers(n, "SymbolsUsed").OrderBy(i => i), Cells(b).Select(p => Id(b, p)).Where(i => i >= 0).Distinct().OrderBy(i => i));
     }
 
     [Fact]
@@ -28,46 +27,43 @@ public class SlipTests
             File.WriteAllBytes(Path.Combine(s.SaveFolder, "Branding", "Splash" + i + ".jpg"), new byte[] { 1 });
 
         // The logos read from disk carry no name.
-        Assert.Equal(" 1", Play.Text(s.Run("wait 1"), "mLogo"));
-        Assert.Equal(" 1", Play.Text(s.Run("wait 2"), "mLogo"));
-        string studio = Play.Text(s.Run("wait 2.5"), "mLogo");
-        Assert.DoesNotContain(studio, new[] { " 1", "Logo1 1", "Logo2 1" });
+        Assert.Equal(" 1", Text(s.Run("wait 1"), "mLogo"));
+        Assert.Equal(" 1", Text(s.Run("wait 2"), "mLogo"));
+        Assert.DoesNotContain(Text(s.Run("wait 2.5"), "mLogo"), new[] { " 1", "Logo1 1", "Logo2 1" });
         Assert.Contains("menu: MenuTitle", s.Run("wait 2.5"));
     }
 
     [Fact]
     public void MenuResults_ShowsTheGoldTilesPaidAndTheGoldTheProfileGets()
     {
-        int n = Play.FindLevel(l => Play.Objectives(l).SequenceEqual(new[] { 0, Play.Objectives(l)[1], 1, 0, 0 }));
-        using PlayerSession s = Play.Start(n, out _, maxLevel: 99, gold: 5);
-        List<string> results = Play.PlayUntil(s, n, "MenuResults");
-        Assert.Equal(Play.Count(n, "GoldTiles", "1"), Play.Number(results, "mTxtGoldTiles"));
-        int total = Play.Number(results, "mTxtTotalGold");
-        Assert.Equal(Play.Number(results, "mTxtGoldTiles") + Play.Number(results, "mTxtGoldCoins") + Play.Number(results, "mTxtGoldBonus"), total);
+        int n = FindLevel(l => Objectives(l)[0] == 0 && Objectives(l).Skip(2).SequenceEqual(new[] { 1, 0, 0 }));
+        using PlayerSession s = Start(n, out _, maxLevel: 99, gold: 5);
+        List<string> results = PlayUntil(s, n, "MenuResults");
+        int[] gold = new[] { "mTxtGoldTiles", "mTxtGoldCoins", "mTxtGoldBonus", "mTxtTotalGold" }.Select(t => Number(results, t)).ToArray();
+        Assert.Equal(Count(n, "GoldTiles", "1"), gold[0]);
+        Assert.Equal(gold[0] + gold[1] + gold[2], gold[3]);
         s.Run("click OnOk", "wait 1.5");
-        Assert.Equal(5 + total, Play.Saved(s, "playerData0.dat").GetProperty("mGold").GetInt32());
+        Assert.Equal(5 + gold[3], Saved(s, "playerData0.dat").Int("mGold"));
     }
 
     [Fact]
     public void MenuHud_CancellingTheQuitDialogGivesInputBack()
     {
-        using PlayerSession s = Play.Start(3, out List<string> shown);
+        using PlayerSession s = Start(3, out List<string> shown);
         s.Run("click OnExit", "click OnCancel");
-        string[][] b = Play.Board(shown);
-        int[] swap = Play.FindSwap(b);
-        Assert.True(Play.Explosions(s.Run(Play.Swap(swap).Take(4).ToArray())) > 0);
+        Assert.True(Explosions(s.Run(Drag(FindSwap(Board(shown))))) > 0);
     }
 
     [Fact]
     public void Build_BonusItemInfoListReadsTheStoreItems()
     {
         BonusItemInfoList list = BonusItemInfoList.CreateFromResource("Databases/Powerups");
-        System.Text.Json.JsonElement[] items = Play.Items();
+        JsonElement[] items = Items();
         Assert.Equal(items.Length, list.GetNumItems());
         for (int i = 0; i < items.Length; i++)
         {
             BonusItemInfo info = list.GetItem(i);
-            Assert.Equal(new object[] { items[i].GetProperty("uuid").GetInt32(), items[i].GetProperty("name").GetString(), items[i].GetProperty("minlevel").GetInt32(), items[i].GetProperty("price").GetInt32(), items[i].GetProperty("type").GetString() },
+            Assert.Equal(new object[] { items[i].Int("uuid"), items[i].Str("name"), items[i].Int("minlevel"), items[i].Int("price"), items[i].Str("type") },
                 new object[] { info.mUuid, info.mName, info.mMinLevel, info.mPrice, info.mType });
         }
     }
