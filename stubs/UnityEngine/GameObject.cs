@@ -11,10 +11,6 @@ namespace UnityEngine
         internal readonly List<Component> mComponents = new List<Component>();
         readonly Transform mTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -187,8 +183,6 @@ namespace UnityEngine
                     EngineHost.EnabledChanged(behaviour);
             }
         }
-
-        public bool isActiveAndEnabled { get { return mEnabled && gameObject.activeInHierarchy; } }
     }
 
     // World position is the parent's position plus the local one; rotation and scale are kept but
@@ -221,16 +215,6 @@ namespace UnityEngine
             return mChildren[index];
         }
 
-        public Transform Find(string name)
-        {
-            foreach (Transform child in mChildren)
-            {
-                if (child.gameObject.name == name)
-                    return child;
-            }
-            return null;
-        }
-
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
             Vector3 world = position;
@@ -258,11 +242,6 @@ namespace UnityEngine
         public void Translate(float x, float y, float z)
         {
             localPosition += new Vector3(x, y, z);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            localPosition += translation;
         }
     }
 }

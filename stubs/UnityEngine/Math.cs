@@ -173,7 +173,6 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp(float value, float min, float max) { return Math.Clamp(value, min, max); }
         public static int Clamp(int value, int min, int max) { return Math.Clamp(value, min, max); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }

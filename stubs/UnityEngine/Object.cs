@@ -10,7 +10,6 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
         HideAndDontSave = 61
     }
 
@@ -67,11 +66,6 @@ namespace UnityEngine
         // One scene set lives for the whole run: nothing is unloaded.
         public static void DontDestroyOnLoad(Object target)
         {
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Clone(original, null, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
