@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static readonly List<Invocation> sInvokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, double>> sDestroys = new List<KeyValuePair<Object, double>>();
         static readonly Stack<List<GameObject>> sLoading = new Stack<List<GameObject>>();
-        static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
         internal static int sDeferWake;
 
         // One frame of dt seconds: Start, Update, coroutines and Invoke timers, LateUpdate, then
@@ -102,7 +102,7 @@ namespace UnityEngine
         // the frame goes on, as in Unity.
         internal static void Send(MonoBehaviour target, string message, params object[] args)
         {
-            string key = target.GetType().FullName + "." + message;
+            (Type, string) key = (target.GetType(), message);
             if (!sMethods.TryGetValue(key, out MethodInfo method))
             {
                 for (Type t = target.GetType(); method == null && t != typeof(MonoBehaviour); t = t.BaseType)

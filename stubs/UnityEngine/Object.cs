@@ -94,10 +94,7 @@ namespace UnityEngine
         {
             List<T> found = new List<T>();
             foreach (Transform root in EngineHost.sRoots.ToArray())
-            {
-                if (root.gameObject.activeSelf)
-                    found.AddRange(root.GetComponentsInChildren<T>(false));
-            }
+                found.AddRange(root.GetComponentsInChildren<T>(false));
             return found.ToArray();
         }
 
