@@ -54,8 +54,16 @@ public class MenuBuyDialog : MenuBase
         mBonusItemInfoList = BonusItemInfoList.CreateFromResource("Databases/Powerups");
 
         mAvailGold.text = Helpers.AddCommas(mGame.GetProfile().mGold) + " Gold";
-        // Page list and cards are rebuilt each opening; CoBack destroys the old cards.
+        // Page list and cards are rebuilt each opening; CoBack destroys the old cards, and an
+        // opening after another menu takes them out of the viewport at once (Destroy waits for the
+        // frame's end).
         mPageUuids.Clear();
+        for (int i = mGoViewport.transform.childCount - 1; i >= 0; i--)
+        {
+            Transform card = mGoViewport.transform.GetChild(i);
+            card.SetParent(null);
+            Destroy(card.gameObject);
+        }
 
         int first = 0;
 

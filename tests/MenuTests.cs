@@ -174,7 +174,14 @@ public class MenuTests
 
         Assert.Equal(open[1].Str("name"), Text(s.Run("click NextPage"), "mTitle"));
         Assert.Contains("menu: MenuDialog", s.Run("click OnPurchase"));
-        Assert.Contains("menu: MenuBuyDialog", s.Run("click OnConfirm"));
+        List<string> again = s.Run("click OnConfirm");
+        Assert.Contains("menu: MenuBuyDialog", again);
+
+        // Back from the dialog: one card, the item still for sale, unmarked, on every page.
+        Assert.Equal(open[1].Str("name"), Text(again, "mTitle"));
+        Assert.DoesNotContain("mPurchased", again);
+        Assert.Contains("menu: MenuDialog", s.Run("click NextPage", "click OnPurchase"));
+        s.Run("click OnConfirm");
         List<string> store = s.Run("click OnCancel", "wait 1.5");
         Assert.Equal("MenuStore", Top(store));
         Assert.Contains("mBtnBuyItems", store);
