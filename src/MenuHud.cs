@@ -397,15 +397,25 @@ public class MenuHud : MenuBase
       mTxtSymbols.text			= mGame.GetReqSymbols().ToString();
 
       // Update Pixie Bar
-      mImgSingle.fillAmount = Mathf.Lerp(mImgSingle.fillAmount, mGame.GetPixieValue(0), Time.deltaTime * 10);
+      mImgSingle.fillAmount = EaseFill(mImgSingle.fillAmount, mGame.GetPixieValue(0));
       // Each bar eases toward its value by about deltaTime*10 of the gap per frame. At 60 fps that
       // is roughly a sixth of the gap.
-      mImgWeb.fillAmount = Mathf.Lerp(mImgWeb.fillAmount, mGame.GetPixieValue(1), Time.deltaTime * 10);
-      mImgRock.fillAmount = Mathf.Lerp(mImgRock.fillAmount, mGame.GetPixieValue(2), Time.deltaTime * 10);
-      mImgBolt.fillAmount = Mathf.Lerp(mImgBolt.fillAmount, mGame.GetPixieValue(3), Time.deltaTime * 10);
+      mImgWeb.fillAmount = EaseFill(mImgWeb.fillAmount, mGame.GetPixieValue(1));
+      mImgRock.fillAmount = EaseFill(mImgRock.fillAmount, mGame.GetPixieValue(2));
+      mImgBolt.fillAmount = EaseFill(mImgBolt.fillAmount, mGame.GetPixieValue(3));
 
       // Update Fill Button Visibility
       UpdateVisibiltyHud();
+   }
+
+   /// <summary>
+   /// Eases a bar's fill toward its value; within a thousandth it settles on the value, which the
+   /// float steps alone never reach.
+   /// </summary>
+   float EaseFill(float fill, float value)
+   {
+      fill = Mathf.Lerp(fill, value, Time.deltaTime * 10);
+      return Mathf.Abs(value - fill) < 0.001f ? value : fill;
    }
 
    private void UpdateVisibiltyHud()

@@ -208,12 +208,16 @@ public class LevelTests
     [Fact]
     public void Rules_PixieDustChargesOnlyOwnedPowerups()
     {
-        using PlayerSession s = Start(PlainLevel(), out List<string> lines, owned: new[] { 13, 14 });
+        using PlayerSession s = Start(PlainLevel(), out List<string> lines, owned: new[] { 13, 14 }, pixie: new[] { 0.75f });
         s.Run(Swap(Seek(s, ref lines, Counting((t, p) => Cell(t, p).Contains('p')))));
         lines = s.Run("wait 1");
-        float charge = Fill(lines, "mImgSingle") * 4;
+        float charge = Fill(lines, "mImgRock") * 4;
         Assert.True(charge >= 1 && charge < 4 && charge == (int)charge, "charge " + charge);
-        Assert.Equal(new[] { charge / 4, 0, 0 }, new[] { "mImgRock", "mImgWeb", "mImgBolt" }.Select(n => Fill(lines, n)));
+        Assert.Equal(new[] { 1f, 0, 0 }, new[] { "mImgSingle", "mImgWeb", "mImgBolt" }.Select(n => Fill(lines, n)));
+
+        // A bar charged to full offers its power-up; using it empties the bar.
+        Assert.Contains("mBtnSingleFull", lines);
+        Assert.DoesNotContain("mBtnSingleFull", s.Run("click OnSingle", Aim(Find(Board(lines), Movable)), "wait 0.1", "press", "release", "wait 0.1"));
     }
 
     [Fact]
