@@ -255,7 +255,7 @@ public static class Program
         Slider slider = go.GetComponent<Slider>();
         Dropdown dropdown = go.GetComponent<Dropdown>();
 
-        if (text != null && text.text != "")
+        if (text != null && !string.IsNullOrEmpty(text.text))
             Console.WriteLine(go.name + ": " + text.text.Replace("\n", "\\n"));
         if (image != null)
             Console.WriteLine(go.name + ": " + (image.sprite == null ? "-" : image.sprite.name) + " " + image.fillAmount.ToString("0.##"));

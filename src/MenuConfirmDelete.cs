@@ -23,6 +23,7 @@ public class MenuConfirmDelete : MenuBase
         //delete selected
         mGame.GetProfile(mSelectedId).mInUse = false;
         mGame.GetProfile(mSelectedId).mProfName = "[Enter Name]";
+        mGame.SaveProfile();
 
         MenuManager.PopMenu();
     }

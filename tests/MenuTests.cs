@@ -72,14 +72,18 @@ public class MenuTests
     public void Job05_DeleteAProfileOnlyWhenConfirmed()
     {
         using PlayerSession s = new PlayerSession();
+        Save(s.SaveFolder, 0, slot: 1, name: "Ann");
         Save(s.SaveFolder, 0);
         s.Run(ToMain.Append("click OnOnProfiles").ToArray());
         Assert.Contains("menu: MenuConfirmDelete", s.Run("click OnDelete"));
         Assert.Equal("Bob (Level 1)", Text(s.Run("click OnCancel"), "mTxtName"));
         List<string> deleted = s.Run("click OnDelete", "click OnOk");
         Assert.Equal("[Empty]", Text(deleted, "mTxtName"));
-        s.Run("click OnBack", "wait 1");
+
+        // Left for another slot, it stays deleted; the main menu shows with an empty slot chosen.
+        s.Run("click OnProfileSelected 1", "click OnBack", "wait 1");
         Assert.False(Saved(s, "playerData0.dat").GetProperty("mInUse").GetBoolean());
+        s.Run("click OnOnProfiles", "click OnProfileSelected 3", "click OnBack", "wait 1");
     }
 
     [Fact]
