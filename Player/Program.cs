@@ -33,7 +33,7 @@ using UnityEngine.UI;
 ///                    row, each cell its symbol id and marks (g gold, r1 or r2 rock, w web, p pixie
 ///                    dust), "-" for a tile without symbol, "." for a gap, e.g. "  3g  5w 12p  .";
 ///                    "blips: +10 ..." and "explosions: N" while any show; "cursor: texture" (or
-///                    "system"); then "end"
+///                    "system"); "music: clip volume" for each music source playing; then "end"
 ///   quit             (so do the end of input and Application.Quit)
 /// It prints "menu: NAME" each time another menu comes on top.
 /// </summary>
@@ -209,7 +209,12 @@ public static class Program
         else if (toggle != null)
             toggle.isOn = value == "on" || value == "true" || value == "1";
         else if (dropdown != null)
-            dropdown.value = int.TryParse(value, out int index) ? index : dropdown.options.FindIndex(o => o.text == value);
+        {
+            int index = int.TryParse(value, out int i) ? i : dropdown.options.FindIndex(o => o.text == value);
+            if (index < 0 || index >= dropdown.options.Count)
+                throw new ArgumentException("no option " + value + " on " + name);
+            dropdown.value = index;
+        }
         else
             Console.WriteLine("error: " + name + " takes no value");
     }
@@ -244,6 +249,8 @@ public static class Program
         if (explosions > 0)
             Console.WriteLine("explosions: " + explosions);
         Console.WriteLine("cursor: " + (Cursor.CurrentTexture == null ? "system" : Cursor.CurrentTexture.name));
+        foreach (AudioSource music in new[] { MusicManager.Instance.mPrimarySource, MusicManager.Instance.mSecondarySource }.Where(a => a.isPlaying))
+            Console.WriteLine("music: " + music.clip.name + " " + music.volume.ToString("0.##"));
         Console.WriteLine("end");
     }
 

@@ -30,6 +30,9 @@ public class Game : MonoBehaviour
     bool mIsPaused;
     Symbol mSelected;
     int mDestroyedFrame = -1;
+    // The cursor and fullscreen settings last applied; the options that apply live leave the
+    // toggles' own live state alone.
+    bool? mAppliedCursor, mAppliedFullscreen;
 
     public Profile CurProfile { get { return mProfiles[mSettings.mCurProfileId]; } }
 
@@ -82,12 +85,18 @@ public class Game : MonoBehaviour
         MusicManager.Instance.mPrimarySource.volume = mSettings.mMusic;
         MusicManager.Instance.mSecondarySource.volume = mSettings.mMusic;
 
-        if (mSettings.mCustomCursor)
-            mGameCursor.TurnOnCustom();
-        else
-            mGameCursor.TurnOffCustom();
+        if (mAppliedCursor != mSettings.mCustomCursor)
+        {
+            if (mSettings.mCustomCursor)
+                mGameCursor.TurnOnCustom();
+            else
+                mGameCursor.TurnOffCustom();
+        }
 
-        Screen.fullScreen = mSettings.mFullscreen;
+        if (mAppliedFullscreen != mSettings.mFullscreen)
+            Screen.fullScreen = mSettings.mFullscreen;
+        mAppliedCursor = mSettings.mCustomCursor;
+        mAppliedFullscreen = mSettings.mFullscreen;
         LocalizationManager.CurrentLanguage = LocalizationManager.GetAllLanguages()[mSettings.mLanguageId];
     }
 

@@ -36,18 +36,20 @@ public class MusicManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// progress can pass 1 on the last frame; Lerp clamps, so volumes end at exactly 0 and 1. With
-    /// duration 1.0 and 0.25 seconds elapsed, the old source is at 0.75 and the new at 0.25.
+    /// progress can pass 1 on the last frame; Lerp clamps, so volumes end at exactly 0 and the music
+    /// setting. With duration 1.0, music at 1 and 0.25 seconds elapsed, the old source is at 0.75
+    /// and the new at 0.25.
     /// </summary>
     IEnumerator CrossFade(){
         float time = 0.0f;
+        float volume = Game.Instance.GetSettings().mMusic;
 
         if(mCurrentSource == mPrimarySource){
             while(time <= mCrossFadeDuration){
                 time += Time.deltaTime;
                 float progress = time / mCrossFadeDuration;
-                mPrimarySource.volume = Mathf.Lerp(1.0f, 0.0f, progress);
-                mSecondarySource.volume = Mathf.Lerp(0.0f, 1.0f, progress);
+                mPrimarySource.volume = Mathf.Lerp(volume, 0.0f, progress);
+                mSecondarySource.volume = Mathf.Lerp(0.0f, volume, progress);
                 yield return null;
             }
             // The faded-out source is stopped so it can take the next clip.
@@ -58,8 +60,8 @@ public class MusicManager : MonoBehaviour {
             while(time <= mCrossFadeDuration){
                 time += Time.deltaTime;
                 float progress = time / mCrossFadeDuration;
-                mPrimarySource.volume = Mathf.Lerp(0.0f, 1.0f, progress);
-                mSecondarySource.volume = Mathf.Lerp(1.0f, 0.0f, progress);
+                mPrimarySource.volume = Mathf.Lerp(0.0f, volume, progress);
+                mSecondarySource.volume = Mathf.Lerp(volume, 0.0f, progress);
                 yield return null;
             }
             mCurrentSource = mPrimarySource;

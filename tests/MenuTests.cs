@@ -119,6 +119,25 @@ public class MenuTests
     }
 
     [Fact]
+    public void Options_LiveChangesApplyOnlyThemselvesAndControlsHoldTheirRange()
+    {
+        using PlayerSession s = new PlayerSession();
+        Save(s.SaveFolder, 2);
+        s.Run(ToMain.Append("click OnOptions").ToArray());
+        Assert.Equal("system", Text(s.Run("set mCustomCursor off", "set mSliderSounds 0.5", "set mLanguageDropDown Spanish"), "cursor"));
+        List<string> wrong = s.Lines("set mLanguageDropDown French", "set mSliderMusic 1.7");
+        Assert.Contains("error: set mLanguageDropDown French: no option French on mLanguageDropDown", wrong);
+        Assert.Equal(new[] { "Spanish", "1" }, new[] { "mLanguageDropDown", "mSliderMusic" }.Select(n => Text(wrong, n)));
+
+        // The music setting holds through the cross-fades into a level and back.
+        float Music(List<string> lines) { return lines.Where(l => l.StartsWith("music: ")).Sum(l => float.Parse(l.Split(' ').Last())); }
+        Assert.Equal(0.3f, Music(s.Run("set mSliderMusic 0.3", "click OnBack", "wait 1", "click OnPlay", "wait 1.5", "click OnLoadLevel 3", "wait 2")));
+        Assert.Equal(0.3f, Music(s.Run("click OnExit", "click OnConfirm", "wait 2.5")));
+        s.Restart();
+        Assert.Contains("menu: MenuTitle", s.Run("wait 6"));
+    }
+
+    [Fact]
     public void Job08_MapOpensDotsUpToTheMaxLevel()
     {
         using PlayerSession s = new PlayerSession();

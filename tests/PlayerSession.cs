@@ -44,13 +44,20 @@ public sealed class PlayerSession : IDisposable
     /// </summary>
     public List<string> Run(params string[] commands)
     {
+        List<string> lines = Lines(commands);
+        Assert.DoesNotContain(lines, l => l.Contains("exception") || l.StartsWith("error:"));
+        return lines;
+    }
+
+    /// <summary>Runs the commands, then show; returns every line, errors included.</summary>
+    public List<string> Lines(params string[] commands)
+    {
         Send(commands.Append("show"));
         List<string> lines = new List<string>();
         string line;
         while (mLines.TryTake(out line, TimeSpan.FromSeconds(120)) && line != "end")
             lines.Add(line);
         Assert.True(line == "end", "no show output after: " + string.Join(" | ", commands) + "\n" + string.Join("\n", lines));
-        Assert.DoesNotContain(lines, l => l.Contains("exception") || l.StartsWith("error:"));
         return lines;
     }
 

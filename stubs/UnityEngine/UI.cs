@@ -108,7 +108,8 @@ namespace UnityEngine.UI
         public float value
         {
             get { return mValue; }
-            set { onValueChanged.Change(ref mValue, value); }
+            // Within the slider's range, 0 to 1 as Unity's default.
+            set { onValueChanged.Change(ref mValue, Mathf.Clamp(value, 0, 1)); }
         }
     }
 
@@ -131,7 +132,8 @@ namespace UnityEngine.UI
         public int value
         {
             get { return mValue; }
-            set { onValueChanged.Change(ref mValue, value); }
+            // One of the options.
+            set { onValueChanged.Change(ref mValue, Math.Max(Math.Min(value, options.Count - 1), 0)); }
         }
     }
 }
