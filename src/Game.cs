@@ -337,8 +337,9 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Pops each tile of the lines once. A symbol in two lines, or one of a line of 4 or more,
-    /// leaves a special. False when there is no line.
+    /// Pops each tile of the lines once. A symbol in two lines, or the first of a line of 4 or more
+    /// that pops, leaves a special; a symbol whose web takes the pop leaves none. False when there
+    /// is no line.
     /// </summary>
     bool PopLines()
     {
@@ -346,20 +347,21 @@ public class Game : MonoBehaviour
         List<Tile> popped = new List<Tile>();
         foreach (List<Tile> line in lines)
         {
-            if (line.Count >= 4)
-                line[0].MySymbol.mSpawnBonusInPlace = true;
-
             foreach (Tile t in line)
             {
                 if (popped.Contains(t))
                 {
-                    t.MySymbol.mIsUsedMoreThanOnce = true;
-                    t.MySymbol.mSpawnBonusInPlace = true;
+                    t.MySymbol.mIsUsedMoreThanOnce = t.MySymbol.IsPopping();
+                    t.MySymbol.mSpawnBonusInPlace = t.MySymbol.IsPopping();
                     continue;
                 }
                 popped.Add(t);
                 PopTile(t, false);
             }
+
+            Tile first = line.Find(t => t.MySymbol.IsPopping());
+            if (line.Count >= 4 && first != null)
+                first.MySymbol.mSpawnBonusInPlace = true;
         }
         return lines.Count > 0;
     }
@@ -464,9 +466,9 @@ public class Game : MonoBehaviour
     {
         Symbol s = (Symbol)msg.Data;
         mPlayerStat.IncSymbol((int)s.mSymbolId);
-        if ((int)s.mSymbolId == GetReqSymbolId())
+        if ((int)s.mSymbolId == GetReqSymbolId() && GetReqSymbols() > 0)
             mPlayerStat.DecReqSymCount();
-        if (s.mSymbolId == Symbol.SYM_IDS.S_GOLDSKULL)
+        if (s.mSymbolId == Symbol.SYM_IDS.S_GOLDSKULL && GetReqGoldSkulls() > 0)
             mPlayerStat.DecReqGoldSkulls();
         AudioManager.Instance.PlaySymbolPopped();
     }
@@ -509,14 +511,16 @@ public class Game : MonoBehaviour
     void OnGoldDestroyed(IMessage msg)
     {
         mPlayerStat.IncGoldTiles();
-        mPlayerStat.DecReqGoldTiles();
+        if (GetReqGoldTiles() > 0)
+            mPlayerStat.DecReqGoldTiles();
         AudioManager.Instance.PlayCoinWin();
     }
 
     void OnRockDestroyed(IMessage msg)
     {
         mPlayerStat.IncRock();
-        mPlayerStat.DecReqRocks();
+        if (GetReqRocks() > 0)
+            mPlayerStat.DecReqRocks();
         AudioManager.Instance.PlayBlockBreak();
     }
 

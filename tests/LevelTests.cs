@@ -124,6 +124,36 @@ public class LevelTests
     }
 
     [Fact]
+    public void Rules_ALineOfFourUnderAWebLeavesItsSpecialOnATileThatPops()
+    {
+        // Level 14 has webs; a column of 4 or more under a webbed top.
+        using PlayerSession s = Start(14, out List<string> lines, pixie: mFull);
+        Func<string[][], Line, bool> webbed = (t, l) => l.Count >= 4 && l[0].c == l[1].c && Cell(t, l[0]).Contains('w');
+        int[] swap = Seek(s, ref lines, (t, found) => found.Count(l => webbed(t, l)));
+        string[][] b = Board(lines);
+        Line line = Lines(b, swap).First(l => webbed(b, l));
+        int id = Id(b, line[0]);
+        b = Board(s.Run(Swap(swap)));
+        Assert.Contains(line, p => Id(b, p) >= 20);
+
+        // The symbol freed from the web, popped alone, leaves no special.
+        Pos freed = line.Last(p => Id(b, p) == id);
+        Assert.True(Id(Board(s.Run("click OnSingle", Aim(freed), "wait 0.1", "press", "release", "wait 1.5")), freed) < 20);
+    }
+
+    [Fact]
+    public void Rules_AMetObjectiveStaysAtZeroWhileAnotherIsLeft()
+    {
+        int n = FindLevel(l => Objectives(l)[0] > 0 && Objectives(l)[2] > 0);
+        using PlayerSession s = Start(n, out List<string> lines);
+        // Lines of its symbol, off gold, go past the symbol count.
+        for (int i = 0; i < 4; i++)
+            lines = s.Run(Swap(Seek(s, ref lines, Counting((t, p) => Id(t, p) == Objectives(n)[1] && !Cell(t, p).Contains('g')))));
+        Assert.Equal(0, Number(lines, "mTxtSymbols"));
+        Assert.True(Number(lines, "mTxtGoldTiles") > 0);
+    }
+
+    [Fact]
     public void Job11_WinShowsTheResultsAndUpdatesTheProfile()
     {
         using PlayerSession s = Start(1, out _);
