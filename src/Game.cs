@@ -186,6 +186,14 @@ public class Game : MonoBehaviour
     {
         StopLevel();
         mPowerupCursor.Clear();
+        // The old board goes at the frame's end; switched off at once, its swap stopped and its
+        // pending drops called off, it spawns, falls and pops nothing into the new one.
+        StopAllCoroutines();
+        foreach (Transform root in new[] { TileManager.Instance.mTileRoot, SymbolManager.Instance.mSymRoot })
+            for (int i = 0; i < root.childCount; i++)
+                root.GetChild(i).gameObject.SetActive(false);
+        foreach (Symbol s in SymbolManager.Instance.mSymRoot.GetComponentsInChildren<Symbol>(true))
+            s.CancelInvoke();
         TileManager.Instance.Reset();
         SymbolManager.Instance.Reset();
         mPlayerStat.Clear();

@@ -289,6 +289,23 @@ public class LevelTests
     }
 
     [Fact]
+    public void Rules_RestartWhilePoppingOrFallingGivesTheFirstBoardWhole()
+    {
+        using PlayerSession s = Start(4, out List<string> start);
+        int[] swap = FindSwap(Board(start), (t, lines) => lines.Count(l => l.Any(p => p.r == 0)));
+
+        // Restarted as the line pops, then as the columns fall, the first board comes back whole
+        // and plays: a swap pops and scores.
+        foreach (string wait in new[] { "wait 0.1", "wait 1.2" })
+        {
+            Assert.Equal(Board(start), Board(s.Run(Drag(swap, "release").Concat(new[] { wait, "click OnRestart", "wait 5" }).ToArray())));
+            Assert.True(Explosions(s.Run(Drag(swap))) > 0);
+            Assert.True(Number(s.Run("release", "wait 1.5"), "mTxtScoreValue") > 0);
+            s.Run("click OnRestart", "wait 5");
+        }
+    }
+
+    [Fact]
     public void Job17_WinningUpToAnItemsMinLevelUnlocksIt()
     {
         JsonElement item = Items().Where(i => i.Int("minlevel") > 0).OrderBy(i => i.Int("minlevel")).First();

@@ -38,6 +38,11 @@ namespace UnityEngine
         {
             EngineHost.sInvokes.Add(new EngineHost.Invocation { mTarget = this, mMethod = methodName, mDue = Time.sTime + time });
         }
+
+        public void CancelInvoke()
+        {
+            EngineHost.sInvokes.RemoveAll(i => i.mTarget == this);
+        }
     }
 
     public class YieldInstruction
