@@ -317,6 +317,7 @@ public static class Scenes
         TextMeshProUGUI text = Build.Text(name, parent);
         TickerText ticker = text.gameObject.AddComponent<TickerText>();
         ticker.mCtlText = text;
+        ticker.mUseCommas = true;
         return ticker;
     }
 

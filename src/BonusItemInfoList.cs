@@ -18,16 +18,17 @@ public class BonusItemInfoList
 	//static function to create singleton instance and verify if the new database has been loaded.
 	public static BonusItemInfoList CreateFromResource(string resourceName)
 	{
-		// Only the first successful load is kept. A failed load leaves _instance null, so a later
-		// call tries again.
+		// Only the first successful load is kept. A failed load, or one that throws, leaves
+		// _instance null, so a later call tries again.
 		if (_instance == null)
 		{
-			_instance = new BonusItemInfoList();
+			BonusItemInfoList list = new BonusItemInfoList();
 			//load from the specified resource file
-			if (_instance.LoadFromResource(resourceName))
+			if (list.LoadFromResource(resourceName))
+			{
+				_instance = list;
 				BonusItemInfoList.mResourceName = resourceName;
-			else
-				_instance = null;
+			}
 		}
 		// report if someone has asked to load a different resource
 		if (BonusItemInfoList.mResourceName != resourceName)

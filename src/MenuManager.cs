@@ -48,11 +48,12 @@ public class MenuManager : MonoBehaviour
     }
 
     // Start is called before the first frame update
-    void Start()
+    IEnumerator Start()
     {
         mFadingToMenu = false;
-        // The first menu must already be registered by now, otherwise PushMenu finds nothing and
-        // returns null.
+        // The menu scenes load on the next frame; the first menu is pushed once they have
+        // registered, otherwise PushMenu finds nothing and returns null.
+        yield return null;
         PushMenu(mFirstMenu);
     }
 

@@ -58,8 +58,8 @@ public class MenuMap : MenuBase
 
         mTargetPos = mTargetPosBot;
 
-        // From max level 25 the target becomes the origin, showing the upper part of the map.
-        if (mGame.CurProfile.GetMaxLevel() >= 25 )
+        // From max level 25 to 54 the target becomes the origin, showing the middle of the map.
+        if (mGame.CurProfile.GetMaxLevel() >= 25 && mGame.CurProfile.GetMaxLevel() < 55)
         {
             mTargetPos = new Vector3(0,0,0);
         }

@@ -35,6 +35,10 @@ public class PowerupCursor : MonoBehaviour
 		com.ootii.Messages.MessageDispatcher.AddListener("GAME_START", OnGameStarted, true);
 	}
 
+	void OnDestroy(){
+		com.ootii.Messages.MessageDispatcher.RemoveListener("GAME_START", OnGameStarted, true);
+	}
+
 	void OnGameStarted(com.ootii.Messages.IMessage msg){
 		mIsRunning = true;
 	}

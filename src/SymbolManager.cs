@@ -49,9 +49,8 @@ public class SymbolManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Entries that fail to parse are skipped, but the array keeps its full length, so trailing
-    /// slots stay 0. For example, "1,x,3" gives {1, 3, 0}, which makes symbol 0 more likely to be
-    /// picked in SpawnSymbol.
+    /// Entries that fail to parse are skipped and the array is cut to the ones read: "1,x,3"
+    /// gives {1, 3}.
     /// </summary>
     public void SetSymbols(string symbols)
     {
@@ -69,6 +68,7 @@ public class SymbolManager : MonoBehaviour
                 size++;
             }
         }
+        Array.Resize(ref mUsedSymbols, size);
     }
 
     public void PopAllSymbols()

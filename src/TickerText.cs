@@ -106,7 +106,8 @@ public class TickerText : MonoBehaviour
 
     private void UpdateTextDisplay(float value)
     {
-        // A fixed en-US culture keeps comma grouping the same on every device.
-        mCtlText.text = mPrefix + value.ToString("N0", new System.Globalization.CultureInfo("en-US")) + mSuffix;
+        // A fixed en-US culture keeps comma grouping, where mUseCommas asks for it, the same on
+        // every device.
+        mCtlText.text = mPrefix + value.ToString(mUseCommas ? "N0" : "F0", new System.Globalization.CultureInfo("en-US")) + mSuffix;
     }
 }

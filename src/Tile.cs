@@ -103,8 +103,11 @@ public class Tile : MonoBehaviour
 
             if (canSpawn == true && mCanSpawn == true)
             {
-                // Spawns one row above this tile, then drops it straight away.
+                // Spawns one row above this tile, then drops it straight away; an id with no
+                // prefab spawns nothing.
                 Symbol newSymbol = SymbolManager.Instance.SpawnSymbol(Col * (66), -(Row - 1) * 66);
+                if (newSymbol == null)
+                    return;
                 newSymbol.Drop();
 
                 // see if pixie dust

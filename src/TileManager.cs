@@ -209,7 +209,7 @@ public class TileManager : MonoBehaviour
 
                     int shapeid = 0;
                     // A tile whose shape value does not parse gets no symbol at all, yet it is
-                    // still stored in the grid.
+                    // still stored in the grid; the line checks below pass over it.
                     if (int.TryParse(shapecols[j], out shapeid))
                     {
                         // Shape 0 means pick a random symbol, avoiding ones that would complete a
@@ -229,13 +229,13 @@ public class TileManager : MonoBehaviour
                             {
                                 // Two equal symbols directly to the left: the same symbol here
                                 // would make three in a row.
-                                if(j >= 2 && mTileGrid[j-2, i] != null && mTileGrid[j-1, i] != null && mTileGrid[j-2,i].MySymbol.mSymbolId == mTileGrid[j-1, i].MySymbol.mSymbolId)
+                                if(j >= 2 && mTileGrid[j-2, i] != null && mTileGrid[j-1, i] != null && mTileGrid[j-2, i].MySymbol != null && mTileGrid[j-1, i].MySymbol != null && mTileGrid[j-2,i].MySymbol.mSymbolId == mTileGrid[j-1, i].MySymbol.mSymbolId)
                                 {
                                     availableids.Remove((int)mTileGrid[j - 2, i].MySymbol.mSymbolId);
                                     accepted = false;
                                 }
 
-                                if(i >= 2 && mTileGrid[j, i-2] != null && mTileGrid[j, i-1] != null && mTileGrid[j, i-2].MySymbol.mSymbolId == mTileGrid[j,i-1].MySymbol.mSymbolId)
+                                if(i >= 2 && mTileGrid[j, i-2] != null && mTileGrid[j, i-1] != null && mTileGrid[j, i-2].MySymbol != null && mTileGrid[j, i-1].MySymbol != null && mTileGrid[j, i-2].MySymbol.mSymbolId == mTileGrid[j,i-1].MySymbol.mSymbolId)
                                 {
                                     availableids.Remove((int)mTileGrid[j, i - 2].MySymbol.mSymbolId);
                                     accepted = false;
@@ -522,19 +522,19 @@ public class TileManager : MonoBehaviour
 
                 if (uplt != null && uprt != null && up == null)
                 {
-                    v = new Vector3(t.transform.position.x + 33f + 5, t.transform.position.y - 33f + 5, t.transform.position.z);
+                    v = new Vector3(t.transform.position.x - 33f + 5, t.transform.position.y + 33f + 5, t.transform.position.z);
                     GameObject.Instantiate(mBorderInnerBLPrefab, v, Quaternion.identity, mBorderRoot);
 
-                    v = new Vector3(t.transform.position.x - 33f - 5, t.transform.position.y - 33f + 5, t.transform.position.z);
+                    v = new Vector3(t.transform.position.x + 33f - 5, t.transform.position.y + 33f + 5, t.transform.position.z);
                     GameObject.Instantiate(mBorderInnerBRPrefab, v, Quaternion.identity, mBorderRoot);
                 }
 
                 if (dnrt != null && dnlt != null && dn == null)
                 {
-                    v = new Vector3(t.transform.position.x + 33f + 5, t.transform.position.y + 33f - 5, t.transform.position.z);
+                    v = new Vector3(t.transform.position.x - 33f + 5, t.transform.position.y - 33f - 5, t.transform.position.z);
                     GameObject.Instantiate(mBorderInnerTLPrefab, v, Quaternion.identity, mBorderRoot);
 
-                    v = new Vector3(t.transform.position.x - 33f - 5, t.transform.position.y + 33f - 5, t.transform.position.z);
+                    v = new Vector3(t.transform.position.x + 33f - 5, t.transform.position.y - 33f - 5, t.transform.position.z);
                     GameObject.Instantiate(mBorderInnerTRPrefab, v, Quaternion.identity, mBorderRoot);
                 }
 

@@ -31,6 +31,7 @@ namespace UnityEngine
             Time.deltaTime = dt;
             Time.sTime += dt;
             Time.frameCount++;
+            SceneManagement.SceneManager.LoadPending();
 
             MonoBehaviour[] behaviours = sBehaviours.ToArray();
             foreach (MonoBehaviour b in behaviours)
@@ -119,7 +120,9 @@ namespace UnityEngine
                 return;
             try
             {
-                method.Invoke(target, args);
+                // A Start (or other message) written as a coroutine runs as one, as in Unity.
+                if (method.Invoke(target, args) is System.Collections.IEnumerator routine)
+                    target.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
             {
@@ -289,6 +292,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static readonly Dictionary<int, Action> sScenes = new Dictionary<int, Action>();
+        static readonly List<Action> sPending = new List<Action>();
 
         // The build's scene list: the host registers a builder for each scene index.
         public static void RegisterScene(int index, Action build)
@@ -296,10 +300,19 @@ namespace UnityEngine.SceneManagement
             sScenes[index] = build;
         }
 
-        // Builds the scene at once; scenes here are only ever added (one scene set per run).
+        // As in Unity, the scene is built at the start of the next frame, not at once; scenes here
+        // are only ever added (one scene set per run).
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            EngineHost.Load(sScenes[sceneBuildIndex]);
+            sPending.Add(sScenes[sceneBuildIndex]);
+        }
+
+        internal static void LoadPending()
+        {
+            Action[] pending = sPending.ToArray();
+            sPending.Clear();
+            foreach (Action build in pending)
+                EngineHost.Load(build);
         }
     }
 }
