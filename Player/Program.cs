@@ -50,7 +50,9 @@ public static class Program
         Application.quitting += () => mQuit = true;
         Scenes.Register();
         SceneManager.LoadScene(0);
-        Frame();
+        // The menu scenes load a frame later and the first menu comes a frame after that.
+        while (MenuManager.Top() == null)
+            Frame();
 
         string line;
         while (!mQuit && (line = Console.ReadLine()) != null)

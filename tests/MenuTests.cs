@@ -15,8 +15,8 @@ public class MenuTests
     public void Job01_SplashShowsTheGameLogosThenTheTitle()
     {
         using PlayerSession s = new PlayerSession();
-        Assert.Equal("Logo1 1", Text(s.Run("wait 1"), "mLogo"));
-        Assert.Equal("Logo2 1", Text(s.Run("wait 2"), "mLogo"));
+        Assert.Equal("Logo1 1", Text(s.Run(), "mLogo"));
+        Assert.Equal("Logo2 1", Text(s.Run("wait 3"), "mLogo"));
         Assert.Contains("menu: MenuTitle", s.Run("wait 2.5"));
     }
 
