@@ -495,7 +495,7 @@ public class Game : MonoBehaviour
             return;
         s.MyTile = null;
 
-        List<int> ids = new List<int> { 20, 21, 22 };
+        List<int> ids = new List<int> { (int)Symbol.SYM_IDS.S_PUMPKIN, (int)Symbol.SYM_IDS.S_PUMPKIN2, (int)Symbol.SYM_IDS.S_PUMPKIN3 };
         for (int uuid = 1; uuid <= 12; uuid++)
         {
             if (CurProfile.HasItem(uuid))

@@ -22,8 +22,9 @@ public class PlayerStat : MonoBehaviour
     }
 
     public void Clear(){
-        // Nineteen symbol counters; ids 19 and above are ignored on increment and read as 0.
-        mSymbolCount = new int[19];
+        // A counter per symbol id below S_MAXSYMBOLS; the others are ignored on increment and
+        // read as 0.
+        mSymbolCount = new int[(int)Symbol.SYM_IDS.S_MAXSYMBOLS];
         mScore = 0;
         mGoldTiles = 0;
         mRocks = 0;
@@ -56,7 +57,7 @@ public class PlayerStat : MonoBehaviour
     }
 
     public void IncSymbol(int symbolId){
-        if(symbolId >= 19)
+        if(symbolId >= (int)Symbol.SYM_IDS.S_MAXSYMBOLS)
             return;
         // Negative ids are not rejected and would throw.
         mSymbolCount[symbolId]++;
@@ -68,7 +69,7 @@ public class PlayerStat : MonoBehaviour
     public int GetRocks() { return mRocks; }
 
 	public int GetSymbolCount(int symbolId){
-		if(symbolId >= 19)
+		if(symbolId >= (int)Symbol.SYM_IDS.S_MAXSYMBOLS)
 			return 0;
 		return mSymbolCount[symbolId];
 	}

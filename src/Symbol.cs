@@ -67,7 +67,7 @@ public class Symbol : MonoBehaviour
 
     #region " Properties "
     public SYM_IDS mSymbolId;
-    private SYM_STATE mState = 0;
+    private SYM_STATE mState = SYM_STATE.IDLE;
     public bool mCanBeMatched = true;
     private Fall mFall;
     private bool mPendingFall;

@@ -35,8 +35,8 @@ public class Tile : MonoBehaviour
             mMySymbol = value;
             if (MySymbol != null)
             {
-                // Ids of 20 and up are the specials in Symbol.SYM_IDS.
-                if ((int)MySymbol.mSymbolId >= 20)
+                // The ids from S_PUMPKIN up are the specials.
+                if (MySymbol.mSymbolId >= Symbol.SYM_IDS.S_PUMPKIN)
                 {
                     mGoSpecialHighlight.SetActive(true);
                 }
