@@ -47,12 +47,12 @@ public class BonusItemInfoList
 		Debug.Log("loading from resource");
 		JsonData json;
 
-		var loadedText = (Resources.Load(resourceName) as TextAsset);
+		var loadedText = Resources.Load(resourceName) as TextAsset;
 		// Forces the invariant culture on the current thread so decimals parse with '.' on any
 		// device locale. The setting stays on the thread after this call.
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Debug.Log("LitJson.JsonMapper.ToObject() " + resourceName + ".  Separator[" +
-		          System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]\n");
+		          CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]\n");
 		// The top level must be an array of objects, read by index below.
 		json = JsonMapper.ToObject(loadedText.text);
 

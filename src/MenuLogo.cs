@@ -71,9 +71,9 @@ public class MenuLogo : MenuBase
 
             while(data != null)
             {
-               if(File.Exists(path_storage + "/Branding" + "/Splash" + (i).ToString() + ".jpg") == true)
+               if(File.Exists(path_storage + "/Branding" + "/Splash" + i.ToString() + ".jpg") == true)
                {
-                  data						= File.ReadAllBytes(path_storage + "/Branding" + "/Splash" + (i).ToString() + ".jpg");
+                  data						= File.ReadAllBytes(path_storage + "/Branding" + "/Splash" + i.ToString() + ".jpg");
 
                   if(data != null)
                   {

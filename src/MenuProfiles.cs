@@ -83,12 +83,12 @@ public class MenuProfiles : MenuBase
         mSelectedId = id;
         mGame.SetSelectedProfile(mSelectedId);
         if(mGame.GetProfile(id).mInUse){
-            mBtnDelete.gameObject.SetActive(true);
-            mBtnCreate.gameObject.SetActive(false);
+            mBtnDelete.SetActive(true);
+            mBtnCreate.SetActive(false);
         }
         else{
-            mBtnDelete.gameObject.SetActive(false);
-            mBtnCreate.gameObject.SetActive(true);
+            mBtnDelete.SetActive(false);
+            mBtnCreate.SetActive(true);
         }
     }
 }

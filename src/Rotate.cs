@@ -16,6 +16,6 @@ public class Rotate : MonoBehaviour
 
     void Update()
     {
-        transform.transform.rotation = Quaternion.Euler(0.0f, 0.0f, mOffsetAngle + mMaxRot * Mathf.Sin(Time.time * mSpeed));
+        transform.rotation = Quaternion.Euler(0.0f, 0.0f, mOffsetAngle + mMaxRot * Mathf.Sin(Time.time * mSpeed));
     }
 }

@@ -29,9 +29,9 @@ public class SymbolManager : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        for (int i = 0; i < mSymRoot.transform.childCount; i++)
+        for (int i = 0; i < mSymRoot.childCount; i++)
         {
-            Destroy(mSymRoot.transform.GetChild(i).gameObject);
+            Destroy(mSymRoot.GetChild(i).gameObject);
         }
 
         mSymbols = new List<Symbol>();

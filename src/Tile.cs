@@ -82,7 +82,7 @@ public class Tile : MonoBehaviour
             for (int i = 0; i < SymbolManager.Instance.GetSymbolCount(); i++)
             {
                 Symbol symbol = SymbolManager.Instance.GetSymbol(i);
-                pos = SymbolManager.Instance.GetSymbol(i).transform.localPosition;
+                pos = symbol.transform.localPosition;
                 if (symbol.MyTile == null || symbol.MyTile == this)
                 {
                     if (pos.x + 33.0f >= transform.localPosition.x)
@@ -105,7 +105,7 @@ public class Tile : MonoBehaviour
             {
                 // Spawns one row above this tile, then drops it straight away; an id with no
                 // prefab spawns nothing.
-                Symbol newSymbol = SymbolManager.Instance.SpawnSymbol(Col * (66), -(Row - 1) * 66);
+                Symbol newSymbol = SymbolManager.Instance.SpawnSymbol(Col * 66, -(Row - 1) * 66);
                 if (newSymbol == null)
                     return;
                 newSymbol.Drop();

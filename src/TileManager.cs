@@ -67,14 +67,14 @@ public class TileManager : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        for (int i = 0; i < mTileRoot.transform.childCount; i++)
+        for (int i = 0; i < mTileRoot.childCount; i++)
         {          
-            Destroy(mTileRoot.transform.GetChild(i).gameObject);
+            Destroy(mTileRoot.GetChild(i).gameObject);
         }
 
-        for (int i = 0; i < mBorderRoot.transform.childCount; i++)
+        for (int i = 0; i < mBorderRoot.childCount; i++)
         {
-            Destroy(mBorderRoot.transform.GetChild(i).gameObject);
+            Destroy(mBorderRoot.GetChild(i).gameObject);
         }
     }
 
@@ -82,11 +82,11 @@ public class TileManager : MonoBehaviour
     {
         mIsRunning = false;
 
-        for (int i = 0; i < mTileRoot.transform.childCount; i++)
+        for (int i = 0; i < mTileRoot.childCount; i++)
         {
             // Assumes every child of the tile root carries a Tile component; any other child would
             // throw here.
-            mTileRoot.transform.GetChild(i).GetComponent<Tile>().CanSpawn = false;
+            mTileRoot.GetChild(i).GetComponent<Tile>().CanSpawn = false;
         }
     }
 
@@ -97,9 +97,9 @@ public class TileManager : MonoBehaviour
 
     public void ClearBonusHover()
     {
-        for (int i = 0; i < mTileRoot.transform.childCount; i++)
+        for (int i = 0; i < mTileRoot.childCount; i++)
         {
-            mTileRoot.transform.GetChild(i).GetComponent<Tile>().ClearBonusHover();
+            mTileRoot.GetChild(i).GetComponent<Tile>().ClearBonusHover();
         }
     }
 
@@ -316,7 +316,7 @@ public class TileManager : MonoBehaviour
                         }
                         t.MySymbol = s;
                         t.MySymbol.MyTile = t;
-                        t.SetIsGold(golden == 1 ? true : false);
+                        t.SetIsGold(golden == 1);
                         t.IsRock(rock);
 
                         // Range(0,100) returns 0–99, so values 87–99 make a plain tile a pixie: 13
@@ -333,9 +333,9 @@ public class TileManager : MonoBehaviour
 
         // Spawning is enabled only after the whole grid exists, so no tile spawns while neighbours
         // are still missing.
-        for (int i = 0; i < mTileRoot.transform.childCount; i++)
+        for (int i = 0; i < mTileRoot.childCount; i++)
         {
-            mTileRoot.transform.GetChild(i).GetComponent<Tile>().CanSpawn = true;
+            mTileRoot.GetChild(i).GetComponent<Tile>().CanSpawn = true;
         }
 
         BuildBorder();

@@ -16,6 +16,6 @@ public class Zoomer : MonoBehaviour
         mScale.x = mOffsetScale + mMaxScale * Mathf.Sin(Time.time * mSpeed);
         mScale.y = mOffsetScale + mMaxScale * Mathf.Sin(Time.time * mSpeed);
         mScale.z = 1f;
-        transform.transform.localScale = mScale;
+        transform.localScale = mScale;
     }
 }
