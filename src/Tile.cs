@@ -215,10 +215,9 @@ public class Tile : MonoBehaviour
 
     public bool IsRock() { return mIsRock > 0; }
     /// <summary>
-    /// Overload that sets the rock level, 0 for none, 1 or 2 hits; 0 leaves any active rock visuals
-    /// as they are.
+    /// Sets the rock level, 0 for none, 1 or 2 hits; 0 leaves any active rock visuals as they are.
     /// </summary>
-    public void IsRock(int type)
+    public void SetIsRock(int type)
     {
         mIsRock = type;
 

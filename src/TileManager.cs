@@ -317,7 +317,7 @@ public class TileManager : MonoBehaviour
                         t.MySymbol = s;
                         t.MySymbol.MyTile = t;
                         t.SetIsGold(golden == 1);
-                        t.IsRock(rock);
+                        t.SetIsRock(rock);
 
                         // Range(0,100) returns 0–99, so values 87–99 make a plain tile a pixie: 13
                         // in 100.

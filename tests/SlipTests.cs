@@ -5,7 +5,8 @@ using System.Text.Json;
 using Xunit;
 
 /// <summary>
-/// One test per slip of issue 9, each failing before its mend; and the Build issue's test.
+/// One test per slip mended in the game's scripts, each failing before its mend; and the store
+/// items read from their data.
 /// </summary>
 public class SlipTests
 {
@@ -55,7 +56,7 @@ public class SlipTests
     }
 
     [Fact]
-    public void Build_BonusItemInfoListReadsTheStoreItems()
+    public void BonusItemInfoList_ReadsTheStoreItems()
     {
         BonusItemInfoList list = BonusItemInfoList.CreateFromResource("Databases/Powerups");
         JsonElement[] items = Items();
